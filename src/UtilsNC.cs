@@ -89,9 +89,10 @@ public partial class RMScript {
         node.AddItem(building, 1, 0.0f);
         node.SetSpecificPlacementAngle(angle);
         int id = node.PlaceAtLoc(0, x, z, 1);
+        string location = GetTriggerLocationString(XFractionToMeters(x), ZFractionToMeters(z));
         foreach(int player in nodeCapturers) {
             CreateTrigger(name + "_CAPTURE_" + player, true, true);
-            TriggerCondition_UnitsInArea(player, unitType, GetTriggerLocationString(XFractionToMeters(x), ZFractionToMeters(z)), nodeCaptureSize, nodeCaptureTime);
+            TriggerCondition_UnitsInArea(player, unitType, location, nodeCaptureSize, nodeCaptureTime);
             TriggerEffect_ConvertUnit(id, player);
         }
         return id;

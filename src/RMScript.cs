@@ -146,7 +146,7 @@ public partial class RMScript : RandomMap{
                 new Vector<float> { X = 217, Z = 166}, //Middle Res
                 new Vector<float> { X = 115, Z = 115}, //Left Victory Point
                 new Vector<float> { X = 248, Z = 125}, //Right Victory Point
-                new Vector<float> { X = 165, Z = 153}}; //City Victory Point
+                new Vector<float> { X = 167, Z = 153}}; //City Victory Point
 
             int ramArmy = CreateArmy(7, "ram army");
 

@@ -78,7 +78,7 @@ public class JobTests {
             for(int i = 0; i < 6; i++) {
                 Assert.EndsWith($", {(i > 0 ? patrol[i - 1].Id : final)})", patrol[i].Effects.Single());
             }
-            Assert.Equal("110,0,110 160,0,148 164,0,196 212,0,161 235,0,81 243,0,120", string.Join(" ", patrol.Select(t => t.Effects[0].Split('"')[1]).OrderBy(l => l, StringComparer.Ordinal)));
+            Assert.Equal("110,0,110 162,0,148 164,0,196 212,0,161 235,0,81 243,0,120", string.Join(" ", patrol.Select(t => t.Effects[0].Split('"')[1]).OrderBy(l => l, StringComparer.Ordinal)));
         }
     }
 

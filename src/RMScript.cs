@@ -160,7 +160,7 @@ public partial class RMScript : RandomMap{
             // The ram army appears at a random time between 180 and 360 seconds into the match.
             TriggerCondition_Timer(180 + RandFloat(0, 180));
                 TriggerEffect_ArmyDeploy(7, ramArmy, "no_sie_ram", "323,0,27", 3, "false");
-                TriggerEffect_SetTechStatus(7,1630,2); //Sends start trigger
+                TriggerEffect_SetTechStatus(7,1630,m_TechStatusActive); //Sends start trigger
                 // The patrol starts at the last trigger in the list, the one with the highest
                 // index, because the loop below chains each trigger down to index 0.
                 TriggerEffect_FireEvent(ramPatrolTriggers[ramPatrolTriggers.Count-1]);
